@@ -1684,7 +1684,8 @@ namespace SE376
 
         private void EnableRunStopControls(bool runEnabled, bool stopEnabled)
         {
-            // Stub: no-op (kept for call-site compatibility)
+            runToolStripMenuItem.Enabled = runEnabled;
+            stopToolStripMenuItem.Enabled = stopEnabled;
         }
 
         public void StartMainTimer()
