@@ -52,7 +52,7 @@ namespace Gigasoft.ProEssentials
         /// <summary>The option dialog's "Save to Template" box, as Api.PEnget reads it.</summary>
         internal bool SaveToTemplate { get; private set; }
 
-        internal static Pesgo FromHandle(IntPtr hObject)
+        internal static Pesgo FromObject(IntPtr hObject)
         {
             return objects.TryGetValue(hObject, out Pesgo p) ? p : null;
         }
@@ -364,7 +364,7 @@ namespace Gigasoft.ProEssentials
         /// dialog's "Save to Template" box was ticked, else 0; other numbers answer 0.</summary>
         public static int PEnget(IntPtr hObject, int property)
         {
-            Pesgo chart = Pesgo.FromHandle(hObject);
+            Pesgo chart = Pesgo.FromObject(hObject);
             return property == SaveToTemplateProperty && chart != null && chart.SaveToTemplate ? 1 : 0;
         }
     }

@@ -58,6 +58,38 @@ namespace SE376.Tests
         }
 
         [Fact]
+        public void RecFileThatIsShortEmptyOrDamaged()
+        {
+            byte[] sample = File.ReadAllBytes(Ui.SampleRec);
+            string rec = Path.Combine(dir, "damaged.rec");
+            using (Main main = Ui.Start())
+            {
+                // Shorter than the header (code 33) still opens, with no data set.
+                File.WriteAllBytes(rec, sample.Take(200).ToArray());
+                Assert.Contains("Total records: 0", Ui.OpenRec(main, rec).Single());
+
+                byte[] image = (byte[])sample.Clone();
+                image[10] = 0;   // no data sets
+                File.WriteAllBytes(rec, image);
+                Assert.Equal("Error decoding data file. Error code: 31", Ui.OpenRec(main, rec).Single());
+
+                // A set without its 0xA5 marker ends the scan; the sets before it stay.
+                image = (byte[])sample.Clone();
+                image[312] = 0x00;
+                File.WriteAllBytes(rec, image);
+                Assert.Contains("Total records: 1", Ui.OpenRec(main, rec).Single());
+                Assert.Equal(1, Ui.DataLogger(main).GetDataGridView().Rows.Count);
+
+                // A start time that is no date keeps its set, so the rows stay in step.
+                image = (byte[])sample.Clone();
+                image[256 + 4] = 0x13;
+                File.WriteAllBytes(rec, image);
+                Assert.Contains("Total records: 2", Ui.OpenRec(main, rec).Single());
+                Assert.Equal("12", Ui.Row(Ui.DataLogger(main).GetDataGridView(), 1)[4]);
+            }
+        }
+
+        [Fact]
         public void DataSetFillsTheChartTheTableAndTheStatistics()
         {
             using (Main main = Ui.Start())

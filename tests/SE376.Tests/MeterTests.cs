@@ -21,6 +21,11 @@ namespace SE376.Tests
             return Ui.Get<ToolStripMenuItem>(main, "loadDataToolStripMenuItem").Enabled;
         }
 
+        private static bool[] RunStopEnabled(Main main)
+        {
+            return new[] { Ui.Get<ToolStripMenuItem>(main, "runToolStripMenuItem").Enabled, Ui.Get<ToolStripMenuItem>(main, "stopToolStripMenuItem").Enabled };
+        }
+
         [Fact]
         public void PortBoxConnectsAndTellsTheModel()
         {
@@ -32,6 +37,7 @@ namespace SE376.Tests
                 Assert.Equal("SE376 - On Connection (" + meter.PortName + ")", main.Text);
                 Assert.Equal("SE376", Ui.Text(Ui.Panel(main), "lblModel"));
                 Assert.True(LoadDataEnabled(main));
+                Assert.Equal(new[] { true, false }, RunStopEnabled(main));
 
                 Tick(main);
                 Assert.Equal("23.45 °C", Ui.Text(Ui.Panel(main), "lblValue"));
@@ -80,6 +86,7 @@ namespace SE376.Tests
                 Assert.False(Ui.Get<bool>(main, "ConnectFlag"));
                 Assert.Equal("SE376 - No Connection", main.Text);
                 Assert.False(LoadDataEnabled(main));
+                Assert.Equal(new[] { false, false }, RunStopEnabled(main));
             }
         }
 
@@ -102,6 +109,27 @@ namespace SE376.Tests
                 Assert.Equal("10", Ui.Row(grid, 0)[4]);
                 Assert.Equal("F", Ui.Row(grid, 1)[5]);
                 Assert.Equal(File.ReadAllBytes(Ui.SampleRec), File.ReadAllBytes(temp));
+            }
+        }
+
+        [Fact]
+        public void LoadDataReportsAFailedDownloadAndKeepsNoPartialImage()
+        {
+            using (var meter = new MeterStandIn("--readings", Readings, "--memory", Ui.SampleRec))
+            using (Main main = Ui.Start())
+            {
+                Ui.ChoosePort(main, meter.PortName);
+                meter.Stop();
+                using (var dialogs = new Dialogs(main))
+                {
+                    Ui.Click(main, "loadDataToolStripMenuItem");
+                    Assert.Equal("There was error, please try again! Error code = 1002", dialogs.Messages.Single());
+                }
+                using (var dialogs = new Dialogs(main))
+                {
+                    Ui.Click(main, "dataSetCollectionFileToolStripMenuItem");
+                    Assert.Equal("No data to save. Please load data first.", dialogs.Messages.Single());
+                }
             }
         }
 
