@@ -204,6 +204,41 @@ namespace SE376.Tests
         }
 
         [Fact]
+        public void GraphOptionSavedToTheTemplateIsLoadedByNewGraphs()
+        {
+            string template = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "SE376", "template", "graph.ghf");
+            try
+            {
+                using (Main main = Ui.Start())
+                {
+                    Pesgo pc = Ui.Get<Graph>(main, "RealTimeGraph").GetPesgoControl();
+                    using (var dialogs = new Dialogs(main) { Answer = DialogResult.Yes })
+                    {
+                        dialogs.Fill = f =>
+                        {
+                            f.Controls.Find("txtMainTitle", true).Single().Text = "Bath A";
+                            ((CheckBox)f.Controls.Find("chkSaveToTemplate", true).Single()).Checked = true;
+                        };
+                        // The left double-click that Graph Option sends
+                        typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                            .Invoke(pc, new object[] { new MouseEventArgs(MouseButtons.Left, 2, pc.Width / 2, pc.Height / 2, 0) });
+                        Assert.StartsWith("Do you want to save the changes?", dialogs.Messages.First());
+                    }
+                    Assert.True(File.Exists(template));
+
+                    Ui.Call(main, "newGraphToolStripMenuItem_Click", main, EventArgs.Empty);
+                    Graph added = main.MdiChildren.OfType<Graph>().Last();
+                    Assert.Equal("Bath A", added.GetPesgoControl().PeString.MainTitle);
+                    Assert.Equal(100, added.GetPesgoControl().PeData.Points);
+                }
+            }
+            finally
+            {
+                File.Delete(template);
+            }
+        }
+
+        [Fact]
         public void RealTimePointsThenStopFitsTheGraphAndTheStatistics()
         {
             using (Main main = Ui.Start())

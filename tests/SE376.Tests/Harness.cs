@@ -134,13 +134,15 @@ namespace SE376.Tests
 
     /// <summary>
     /// Answers the modal dialogs that a handler opens while it runs: a file dialog gets FileName,
-    /// a message box is recorded and closed with Answer, any other dialog is accepted.
+    /// a message box is recorded and closed with Answer, any other dialog is filled in by Fill and
+    /// accepted.
     /// </summary>
     sealed class Dialogs : IDisposable
     {
         public readonly List<string> Messages = new List<string>();
         public string FileName;
         public DialogResult Answer = DialogResult.OK;
+        public Action<Form> Fill = f => { };
         private readonly FileDialog[] fileDialogs;
         private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
 
@@ -171,7 +173,10 @@ namespace SE376.Tests
                     f.DialogResult = Answer;
                 }
                 else if (f.AcceptButton is Button ok && !(f.GetType().Name == "DialogForm"))
+                {
+                    Fill(f);
                     ok.PerformClick();
+                }
             }
         }
 
