@@ -33,6 +33,16 @@ namespace SE376.Tests
             grid.Rows[row].Selected = true;
         }
 
+        // The sample opened, its second set shown in the active data-logger window
+        private static Graph ShowSecondSet(Main main)
+        {
+            Ui.OpenRec(main, Ui.SampleRec);
+            Graph logger = Ui.DataLogger(main);
+            logger.Activate();
+            SelectSet(logger, 1);
+            return logger;
+        }
+
         [Fact]
         public void RecFileOpensIntoTheDataLoggerAndSavesBackUnchanged()
         {
@@ -129,10 +139,7 @@ namespace SE376.Tests
         {
             using (Main main = Ui.Start())
             {
-                Ui.OpenRec(main, Ui.SampleRec);
-                Graph logger = Ui.DataLogger(main);
-                logger.Activate();
-                SelectSet(logger, 1);
+                Graph logger = ShowSecondSet(main);
                 string ghf = Path.Combine(dir, "set2.ghf");
                 using (new Dialogs(main) { FileName = ghf })
                     Ui.Click(main, "graphFileToolStripMenuItem");
@@ -156,10 +163,7 @@ namespace SE376.Tests
         {
             using (Main main = Ui.Start())
             {
-                Ui.OpenRec(main, Ui.SampleRec);
-                Graph logger = Ui.DataLogger(main);
-                logger.Activate();
-                SelectSet(logger, 1);
+                Graph logger = ShowSecondSet(main);
                 string txt = Path.Combine(dir, "set2.txt");
                 using (new Dialogs(main) { FileName = txt })
                     Ui.Click(main, "txtFileToolStripMenuItem");
