@@ -129,6 +129,13 @@ namespace Gigasoft.ProEssentials
             return y1 + (double)(plot.Bottom - py) / plot.Height * (y2 - y1);
         }
 
+        // A subset without a colour of its own is drawn blue.
+        private Color SubsetColor(int s)
+        {
+            Color c = PeColor.SubsetColors[s];
+            return c.IsEmpty ? Color.Blue : c;
+        }
+
         private string XLabel(double x)
         {
             if (!PeData.DateTimeMode || x < -657434 || x > 2958465)
@@ -176,7 +183,7 @@ namespace Gigasoft.ProEssentials
             g.SetClip(plot);
             for (int s = 0; s < PeData.Subsets; s++)
             {
-                Color color = PeColor.SubsetColors[s].IsEmpty ? Color.Blue : PeColor.SubsetColors[s];
+                Color color = SubsetColor(s);
                 bool thick = PeLegend.SubsetLineTypes[s] == LineType.ThickDashDotDot;
                 using (var pen = new Pen(color, thick ? 3 : 1) { DashStyle = thick ? DashStyle.DashDotDot : DashStyle.Solid })
                 using (var brush = new SolidBrush(color))
@@ -214,7 +221,7 @@ namespace Gigasoft.ProEssentials
             // Subset labels, one colour key each
             for (int s = 0; s < PeData.Subsets; s++)
             {
-                Color color = PeColor.SubsetColors[s].IsEmpty ? Color.Blue : PeColor.SubsetColors[s];
+                Color color = SubsetColor(s);
                 int lx = plot.Left + s * 90, ly = Height - 22;
                 using (var brush = new SolidBrush(color))
                     g.FillRectangle(brush, lx, ly + 4, 14, 6);
