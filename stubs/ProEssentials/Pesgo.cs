@@ -20,6 +20,7 @@ namespace Gigasoft.ProEssentials
         private double zoomMinX, zoomMaxX, zoomMinY, zoomMaxY;
         private Point? dragStart;
         private Point dragNow;
+        private bool doubleClick;
 
         public Pesgo()
         {
@@ -241,11 +242,19 @@ namespace Gigasoft.ProEssentials
                                       Math.Max(a.X, dragNow.X), Math.Max(a.Y, dragNow.Y));
         }
 
+        // Mono counts clicks itself and ends a double-click only on the chart's own button-up,
+        // which goes to the option dialog once it is open: so the message tells a double-click.
+        protected override void WndProc(ref Message m)
+        {
+            doubleClick = m.Msg == 0x0203;   // WM_LBUTTONDBLCLK
+            base.WndProc(ref m);
+        }
+
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
             if (e.Button != MouseButtons.Left) return;
-            if (e.Clicks >= 2)
+            if (doubleClick)
             {
                 // A left double-click opens the option dialog.
                 dragStart = null;

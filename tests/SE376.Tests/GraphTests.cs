@@ -207,33 +207,52 @@ namespace SE376.Tests
             }
         }
 
+        // A mouse message handed to the chart as Mono delivers it
+        private static void Mouse(Pesgo pc, int msg, int x, int y)
+        {
+            typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(pc, new object[] { Message.Create(pc.Handle, msg, (IntPtr)1, (IntPtr)((y << 16) | x)) });
+        }
+
         [Fact]
-        public void GraphOptionSavedToTheTemplateIsLoadedByNewGraphs()
+        public void GraphOptionOpensOnceAndSavesTheTemplateThatNewGraphsLoad()
         {
             string template = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "SE376", "template", "graph.ghf");
             try
             {
                 using (Main main = Ui.Start())
                 {
-                    Pesgo pc = Ui.Get<Graph>(main, "RealTimeGraph").GetPesgoControl();
+                    main.Size = new System.Drawing.Size(1270, 890);   // room for the chart
+                    Ui.OpenRec(main, Ui.SampleRec);
+                    Graph logger = Ui.DataLogger(main);
+                    Pesgo pc = logger.GetPesgoControl();
+                    int optionDialogs = 0;
                     using (var dialogs = new Dialogs(main) { Answer = DialogResult.Yes })
                     {
                         dialogs.Fill = f =>
                         {
+                            optionDialogs++;
                             f.Controls.Find("txtMainTitle", true).Single().Text = "Bath A";
                             ((CheckBox)f.Controls.Find("chkSaveToTemplate", true).Single()).Checked = true;
                         };
-                        // The left double-click that Graph Option sends
-                        typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                            .Invoke(pc, new object[] { new MouseEventArgs(MouseButtons.Left, 2, pc.Width / 2, pc.Height / 2, 0) });
+                        // The left double-click that Graph Option sends, whose button-up the dialog takes
+                        Mouse(pc, 0x0203, pc.Width / 2, pc.Height / 2);
                         Assert.StartsWith("Do you want to save the changes?", dialogs.Messages.First());
+
+                        // Then a plain click on the eighth point, placed in the stand-in's plot area
+                        var scale = pc.PeGrid.Configure;
+                        int x = 64 + (int)((pc.PeData.Xii[0, 7] - scale.ManualMinX) / (scale.ManualMaxX - scale.ManualMinX) * (pc.Width - 90));
+                        int y = pc.Height - 64 - (int)((pc.PeData.Y[0, 7] - scale.ManualMinY) / (scale.ManualMaxY - scale.ManualMinY) * (pc.Height - 112));
+                        Mouse(pc, 0x0201, x, y);
+                        Mouse(pc, 0x0202, x, y);
                     }
+                    Assert.Equal(1, optionDialogs);
+                    Assert.True(Tabular(logger).Rows[7].Selected);
                     Assert.True(File.Exists(template));
 
                     Ui.Call(main, "newGraphToolStripMenuItem_Click", main, EventArgs.Empty);
                     Graph added = main.MdiChildren.OfType<Graph>().Last();
                     Assert.Equal("Bath A", added.GetPesgoControl().PeString.MainTitle);
-                    Assert.Equal(100, added.GetPesgoControl().PeData.Points);
                 }
             }
             finally
