@@ -294,6 +294,8 @@ namespace SE376
                     Model = saved == "375" ? 375 : 376;
                     SubsetNum = 1;
                     this.Text = Model == 375 ? "SE375" : "SE376";
+                    if (RTPanel != null && !RTPanel.IsDisposed)
+                        RTPanel.SetModel(Model);
                 }
             }
             catch { }

@@ -18,6 +18,7 @@ namespace SE376.Tests
                     Assert.Contains(main.MdiChildren, f => f is RTPanel);
                     Assert.Contains(main.MdiChildren, f => f is Graph && f.Text == "Real-Time Graph");
                     Assert.Equal("SE375", main.Text);
+                    Assert.Equal("SE375", Ui.Text(Ui.Panel(main), "lblModel"));
                 }
             }
             finally
