@@ -210,8 +210,7 @@ namespace SE376.Tests
         // A mouse message handed to the chart as Mono delivers it
         private static void Mouse(Pesgo pc, int msg, int x, int y)
         {
-            typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(pc, new object[] { Message.Create(pc.Handle, msg, (IntPtr)1, (IntPtr)((y << 16) | x)) });
+            Ui.Call(pc, "WndProc", Message.Create(pc.Handle, msg, (IntPtr)1, (IntPtr)((y << 16) | x)));
         }
 
         [Fact]
