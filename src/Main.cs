@@ -382,11 +382,16 @@ namespace SE376
                     UpdateStatusBar("", "Searching...");
                     System.Threading.Tasks.Task.Run(() =>
                     {
-                        bool found = SearchPort();
+                        // The scan and a port picked in the Port box take turns on _port, and
+                        // once a port has been picked the scan leaves it alone.
+                        bool found;
+                        lock (_port) found = manualPortName == null && SearchPort();
                         // Results are applied on the UI thread because the scan runs on a worker
                         // thread and this code touches controls.
                         BeginInvoke(new Action(() =>
                         {
+                            // A port picked in the Port box meanwhile takes over; its attempt reports.
+                            if (manualPortName != null) return;
                             isSearching = false;
                             if (found)
                             {
@@ -1347,9 +1352,14 @@ namespace SE376
 
             System.Threading.Tasks.Task.Run(() =>
             {
-                bool found = TryConnectPort(selected);
+                // Waits for a scan or an earlier pick that is still using _port, and gives way to
+                // a later pick.
+                bool found;
+                lock (_port) found = manualPortName == selected && TryConnectPort(selected);
                 BeginInvoke(new Action(() =>
                 {
+                    // A later pick takes over; its attempt reports.
+                    if (manualPortName != selected) return;
                     isSearching = false;
                     if (found)
                     {

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -53,6 +54,34 @@ namespace SE376.Tests
                 Assert.False(LoadDataEnabled(main));
                 Assert.Equal(82, main.RelCommandCode);
             }
+            // A pick made while the timer's scan is still on /dev/ttyS0 waits for it and wins.
+            using (var scanned = new MeterStandIn("--model", "375", "--readings", Readings))
+            using (var chosen = new MeterStandIn("--readings", Readings))
+            using (Main main = Ui.Start())
+            {
+                // tests/run's mount namespace: the scan's one port becomes the scanned meter
+                Shell("mount --bind " + scanned.PortName + " /dev/ttyS0");
+                try
+                {
+                    Tick(main);
+                    Ui.Pump(() => Ui.Get<System.IO.Ports.SerialPort>(main, "_port").IsOpen, 2000);
+                    Ui.ChoosePort(main, chosen.PortName);
+                    Ui.Pump(() => false, 1000);   // time for a second answer, had there been one
+                }
+                finally
+                {
+                    Shell("umount -l /dev/ttyS0");
+                }
+                Assert.Equal("SE376 - On Connection (" + chosen.PortName + ")", main.Text);
+                Tick(main);
+                Assert.Equal("23.45 °C", Ui.Text(Ui.Panel(main), "lblValue"));
+            }
+        }
+
+        private static void Shell(string command)
+        {
+            using (var p = Process.Start(new ProcessStartInfo("sh", "-c \"" + command + "\"") { UseShellExecute = false }))
+                p.WaitForExit();
         }
 
         [Fact]
