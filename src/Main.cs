@@ -2109,9 +2109,9 @@ namespace SE376
                         System.Threading.Thread.Sleep(200); // Wait for graph to fully render
                     }
                 }
-                else if (Records_Num.Count > 0)
+                else if (activeGraph == DataLogger && Records_Num.Count > 0)
                 {
-                    // If no selection, use first dataset
+                    // If no selection, use first dataset; other graphs are saved as they are
                     SetNo = 0;
                     DecodeDataSetsForGraph(0, activeGraph);
                     Application.DoEvents();
@@ -2173,7 +2173,7 @@ namespace SE376
                         System.Threading.Thread.Sleep(200);
                     }
                 }
-                else if (Records_Num.Count > 0)
+                else if (graphForm == DataLogger && Records_Num.Count > 0)
                 {
                     selectedDataSet = 0;
                     DecodeDataSetsForGraph(0, graphForm);

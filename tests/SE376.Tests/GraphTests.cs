@@ -43,6 +43,21 @@ namespace SE376.Tests
             return logger;
         }
 
+        // Two real-time points, stopped, with the Real-Time Graph made the active window
+        private static Graph ShowRealTimeRun(Main main)
+        {
+            Ui.Set(main, "ConnectFlag", true);
+            using (new Dialogs(main))
+                Ui.Click(main, "runToolStripMenuItem");
+            DateTime t0 = DateTime.Now;
+            Ui.Call(main, "ProcessRealTimeData", t0.AddSeconds(3), 20f, "20.00", "C");
+            Ui.Call(main, "ProcessRealTimeData", t0.AddSeconds(6), 30f, "30.00", "C");
+            Ui.Click(main, "stopToolStripMenuItem");
+            Graph rt = Ui.Get<Graph>(main, "RealTimeGraph");
+            rt.Activate();
+            return rt;
+        }
+
         [Fact]
         public void RecFileOpensIntoTheDataLoggerAndSavesBackUnchanged()
         {
@@ -155,6 +170,19 @@ namespace SE376.Tests
                 for (int i = 0; i < 12; i++)
                     Assert.Equal(Ui.Row(Tabular(logger), i).Take(4), Ui.Row(Tabular(opened), i).Take(4));
                 Assert.Equal(logger.GetPesgoControl().PeGrid.Configure.ManualMaxX, opened.GetPesgoControl().PeGrid.Configure.ManualMaxX);
+
+                // The Real-Time Graph is saved as it stands, though a data set is open.
+                Graph rt = ShowRealTimeRun(main);
+                string rtGhf = Path.Combine(dir, "rt.ghf");
+                using (new Dialogs(main) { FileName = rtGhf })
+                    Ui.Click(main, "graphFileToolStripMenuItem");
+                using (new Dialogs(main) { FileName = rtGhf })
+                    Ui.Click(main, "ghfFileToolStripMenuItem");
+                opened = main.MdiChildren.OfType<Graph>().Last();
+                Assert.Equal(2, Tabular(rt).Rows.Count);
+                Assert.Equal(2, Tabular(opened).Rows.Count);
+                for (int i = 0; i < 2; i++)
+                    Assert.Equal(Ui.Row(Tabular(rt), i).Take(4), Ui.Row(Tabular(opened), i).Take(4));
             }
         }
 
@@ -179,6 +207,13 @@ namespace SE376.Tests
                 Assert.Equal(12, grid.Rows.Count);
                 Assert.Equal(new[] { "4", t.ToString("yyyy/MM/dd"), t.ToString("HH:mm:ss"), "OL" }, Ui.Row(grid, 3));
                 Assert.Equal("74.21", Ui.Row(grid, 0)[3]);
+
+                // The Real-Time Graph is written as it stands, though a data set is open.
+                ShowRealTimeRun(main);
+                string rtTxt = Path.Combine(dir, "rt.txt");
+                using (new Dialogs(main) { FileName = rtTxt })
+                    Ui.Click(main, "txtFileToolStripMenuItem");
+                Assert.Equal(new[] { "20.00", "30.00" }, File.ReadAllLines(rtTxt).Select(l => l.Split('\t')[2]));
             }
         }
 
