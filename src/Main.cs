@@ -1433,7 +1433,7 @@ namespace SE376
         /// in RealTimeRate in seconds. Returns false on Cancel, so Run does not start.
         /// </summary>
         private bool ShowIntervalDialog() {
-            var dlg = new Form {
+            using var dlg = new Form {
                 Width = 270, Height = 155,
                 FormBorderStyle = FormBorderStyle.FixedDialog,
                 Text = "Interval Setup",
@@ -1492,6 +1492,8 @@ namespace SE376
             if (nudMin.Value * 60 + nudSec.Value < MinIntervalSec) nudSec.Value = MinIntervalSec;
 
             dlg.Controls.AddRange(new Control[] { lbl, nudMin, sep, nudSec, lblHint, btnCancel, btnOk });
+            // The dialog is disposed on return; its own fonts go with it.
+            dlg.Disposed += (s, ev) => { nudMin.Font.Dispose(); sep.Font.Dispose(); nudSec.Font.Dispose(); lblHint.Font.Dispose(); };
             dlg.AcceptButton = btnOk;
             dlg.CancelButton = btnCancel;
 
@@ -2193,9 +2195,9 @@ namespace SE376
                 if (saveFileDialog1.ShowDialog() == DialogResult.OK)
                 {
                     SaveLastDirectory(saveFileDialog1.FileName);
-                    // Every point of subset 0 is written; values of 9998 and above are written as
-                    // "OL".
-                    int points = pc.PeData.Points; // Get point count from the chart.
+                    // Every point of subset 0 is written, during a run only the points plotted so
+                    // far; values of 9998 and above are written as "OL".
+                    int points = graphForm == RealTimeGraph && RealTimeRun ? GraphPointPos : pc.PeData.Points;
 
                     using (var sw = new StreamWriter(saveFileDialog1.FileName))
                     {
